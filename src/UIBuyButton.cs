@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Only holds a sprite reference for the inspector.
+/// </summary>
+public class UIBuyButton : MonoBehaviour{
+	public GameObject normalSprite;
+}
