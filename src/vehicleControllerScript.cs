@@ -447,7 +447,7 @@ public class vehicleControllerScript : Photon.MonoBehaviour {
 	
 	//============================= O T H E R     F U N C S ===================================
 
-	public IEnumerator resetVehicle(int delay){
+	public IEnumerator resetVehicle(int delay = 0){
 		int lane = m.player.lane;
 		r.isKinematic = true;
 		t.position = m.spawnPoint[lane].position;

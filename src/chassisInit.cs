@@ -1,0 +1,55 @@
+using UnityEngine;
+
+/// <summary>
+/// On each chassis part: the engine and tire mounts, the parts that take the livery and helmet
+/// textures, and the launch animation. The Init calls hand the parts to the car that uses them.
+/// </summary>
+public class chassisInit : MonoBehaviour {
+	
+	public Transform engineSP;
+	public Transform tireSP;
+	public GameObject liveryPart;
+	public GameObject helmetPart;
+	public Animation launchAnimation;
+	
+	public void InitAsPlayerCar(){
+		vehicle player = GameManager.Instance.player;
+		player.liveryPart = liveryPart;
+		player.helmetPart = helmetPart;
+		player.controller.liveryPart = liveryPart;
+		player.controller.helmetPart = helmetPart;
+	}
+	
+	public void InitAsOpponentCar(){
+		NPC_VehicleController npc = GameManager.Instance.NPCvehicle;
+		npc.liveryPart = liveryPart;
+		npc.helmetPart = helmetPart;
+	}
+	
+	public void InitAsRemote(vehicleControllerScript v){
+		v.liveryPart = liveryPart;
+		v.helmetPart = helmetPart;
+	}
+	
+	// message from the car at launch
+	public void launchAnim(){
+		if(launchAnimation == null) return;
+		AnimationState state = launchAnimation["launch"];
+		if(state == null) return;
+		
+		state.time = 0;
+		state.speed = 1f;
+		launchAnimation.Play("launch");
+	}
+	
+	// message from the car at reset: rewound and held on the first frame
+	public void resetAnim(){
+		if(launchAnimation == null) return;
+		AnimationState state = launchAnimation["launch"];
+		if(state == null) return;
+		
+		state.time = 0;
+		state.speed = 0;
+		launchAnimation.Play("launch");
+	}
+}
