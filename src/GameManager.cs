@@ -2091,7 +2091,7 @@ public class GameManager : Photon.MonoBehaviour
 		tmp.purchased = inventory[4].items[tmp.stage].purchased;
 		StartCoroutine(makePurchase(tmp));
 
-		player.livery = liveryID;
+		player.livery = System.Array.IndexOf(storeLiveries, liveryID);		// a store slot, as everywhere else
 	}//end buyLivery
 
 	//--------------------------------------

@@ -693,6 +693,8 @@ public static class GameSetup
 		GameObject go = Obj(name, parent);
 		go.AddComponent<BoxCollider>();
 		UICheckbox box = go.AddComponent<UICheckbox>();
+		box.checkSprite = Label(name + ".checked", go.transform, "CHECKED");
+		box.isChecked = false;
 		Message(go, ui, name);
 		return box;
 	}

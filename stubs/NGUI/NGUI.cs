@@ -68,7 +68,14 @@ public class UIImageButton : MonoBehaviour
 
 public class UICheckbox : MonoBehaviour
 {
-	public bool isChecked;
+	public UIWidget checkSprite;	// shown while checked
+	bool mChecked;
+
+	public bool isChecked
+	{
+		get { return mChecked; }
+		set { mChecked = value; if (checkSprite != null) checkSprite.alpha = value ? 1f : 0f; }
+	}
 
 	void OnClick () { if (enabled) isChecked = !isChecked; }
 }

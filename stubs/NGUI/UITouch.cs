@@ -45,12 +45,15 @@ public static class UITouch
 
 	static readonly Regex colourTag = new Regex(@"\[([0-9a-fA-F]{6}([0-9a-fA-F]{2})?|-)\]");
 
-	/// "screen:" then each visible label ("  NAME: TEXT") and button ("  [NAME]") in hierarchy order.
+	/// "screen:" (with the scale the user interface is drawn at) then each visible label
+	/// ("  NAME: TEXT") and button ("  [NAME]") in hierarchy order.
 	public static string Screen ()
 	{
-		StringBuilder sb = new StringBuilder("screen:\n");
+		StringBuilder sb = new StringBuilder();
+		float scale = 0f;
 		Walk((go, alpha, underPanel) =>
 		{
+			if (scale == 0f && go.GetComponent<UIPanel>() != null) scale = go.transform.lossyScale.x;
 			UIWidget w = go.GetComponent<UIWidget>();
 			float own = alpha * (w != null ? w.alpha : 1f);
 			Collider c = go.GetComponent<Collider>();
@@ -62,7 +65,7 @@ public static class UITouch
 				if (line.Trim().Length > 0) lines.Add(line.Trim());
 			if (lines.Count > 0) sb.Append("  ").Append(go.name).Append(": ").Append(string.Join(" / ", lines)).Append('\n');
 		});
-		return sb.ToString();
+		return "screen: UI scale " + scale.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + "\n" + sb;
 	}
 
 	// Depth-first over the active objects, with the product of the UIPanel alphas on and above each
