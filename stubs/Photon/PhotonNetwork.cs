@@ -209,7 +209,7 @@ public static class PhotonNetwork
 
 	static bool Ready(string call)
 	{
-		if (connectionStateDetailed == PeerState.ConnectedToMaster) return true;
+		if (connectionStateDetailed == PeerState.ConnectedToMaster) { connectionStateDetailed = PeerState.Joining; return true; }
 		Debug.LogWarning("PhotonNetwork." + call + "(): not ready (" + connectionStateDetailed + ")");
 		return false;
 	}
