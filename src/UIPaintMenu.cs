@@ -8,7 +8,7 @@ public class UIPaintMenu : MonoBehaviour
 		// Unloads unused textures, as liveries can be large.
 		Resources.UnloadUnusedAssets();
 		
-		UIManager.Instance.liverySel = GameManager.Instance.player.livery;
+		UIManager.Instance.liverySelUI = UIManager.Instance.liverySel = GameManager.Instance.player.livery;
 		// The current livery is applied to the car so the preview starts from what is equipped.
 		GameManager.Instance.player.controller.setLivery(GameManager.Instance.storeLiveries[UIManager.Instance.liverySel]);
 		UIManager.Instance.refreshLiveryUI();

@@ -1,6 +1,7 @@
 // Stand-in for the NGUI user-interface plug-in's touch input and drawing (UICamera): a small working replacement, not the real library; it taps objects and renders what is visible as text.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -45,7 +46,7 @@ public static class UITouch
 
 	static readonly Regex colourTag = new Regex(@"\[([0-9a-fA-F]{6}([0-9a-fA-F]{2})?|-)\]");
 
-	/// "screen:" (with the scale the user interface is drawn at) then each visible label
+	/// "screen:" (with the scale the user interface is drawn at and the camera looked through) then each visible label
 	/// ("  NAME: TEXT") and button ("  [NAME]") in hierarchy order.
 	public static string Screen ()
 	{
@@ -65,7 +66,8 @@ public static class UITouch
 				if (line.Trim().Length > 0) lines.Add(line.Trim());
 			if (lines.Count > 0) sb.Append("  ").Append(go.name).Append(": ").Append(string.Join(" / ", lines)).Append('\n');
 		});
-		return "screen: UI scale " + scale.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + "\n" + sb;
+		string cameras = string.Join(", ", Array.FindAll(UnityEngine.Object.FindObjectsOfType<Camera>(), c => c.enabled).Select(c => c.gameObject.name));
+		return "screen: UI scale " + scale.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + ", camera " + cameras + "\n" + sb;
 	}
 
 	// Depth-first over the active objects, with the product of the UIPanel alphas on and above each

@@ -148,6 +148,7 @@ namespace UnityEngine
 			DestroyPending();
 			if (pendingLevel >= 0) LoadLevelNow();
 			Input.EndFrame();
+			PlayerPrefs.Flush();
 		}
 
 		static void Send(string message)

@@ -31,7 +31,7 @@ namespace UnityEngine
 		// The load happens at the end of the frame.
 		public static void LoadLevel(string name) { LoadLevel(Engine.SceneIndex(name)); }
 		public static void LoadLevel(int index) { Engine.pendingLevel = index; isLoadingLevel = true; }
-		public static void Quit() { Engine.QuitRequested = true; PlayerPrefs.Flush(); }
+		public static void Quit() { Engine.QuitRequested = true; }
 	}
 
 	public class TextAsset : Object
@@ -94,7 +94,8 @@ namespace UnityEngine
 	}
 
 	// Kept in a JSON file whose path the host sets: one section for the engine's own keys, others
-	// for plug-ins that keep theirs apart (the anti-cheat prefs).
+	// for plug-ins that keep theirs apart (the anti-cheat prefs). What is set is written at the end
+	// of that frame (the game sets some 600 keys in one save) and before the path changes.
 	public static class PlayerPrefs
 	{
 		static string path;
@@ -104,7 +105,7 @@ namespace UnityEngine
 		public static string FilePath
 		{
 			get { return path; }
-			set { path = value; file = path != null && File.Exists(path) ? JObject.Parse(File.ReadAllText(path)) : new JObject(); }
+			set { Flush(); path = value; file = path != null && File.Exists(path) ? JObject.Parse(File.ReadAllText(path)) : new JObject(); }
 		}
 
 		internal static JToken Get(string section, string key) { return file[section]?[key]; }
@@ -114,7 +115,6 @@ namespace UnityEngine
 			if (s == null) file[section] = s = new JObject();
 			s[key] = value;
 			dirty = true;
-			Flush();
 		}
 		internal static void Flush()
 		{
