@@ -42,8 +42,6 @@ namespace UnityEngine
 			QualitySettings.SetQualityLevel(0, false);
 			Prime31.PlayGameServices.ResetForTests();
 			BillingStore.PayForTests = false;
-			AudioController.Played.Clear();
-			AudioController.Playing.Clear();
 			PhotonNetwork.Reset();
 		}
 

@@ -7,7 +7,6 @@ namespace UnityEngine
 	{
 		Material[] mats;
 
-		public bool enabled { get; set; } = true;
 		public Material[] materials { get { return mats ?? (mats = new[] { new Material() }); } set { mats = value; } }
 		public Material material { get { return materials[0]; } set { materials[0] = value; } }
 	}
@@ -24,7 +23,6 @@ namespace UnityEngine
 		public void SetTexture(string name, Texture texture) { textures[name] = texture; }
 		public Texture GetTexture(string name) { Texture texture; textures.TryGetValue(name, out texture); return texture; }
 		public void SetFloat(string name, float value) { floats[name] = value; }
-		public float GetFloat(string name) { float value; floats.TryGetValue(name, out value); return value; }
 	}
 
 	public class Texture : Object
@@ -51,7 +49,6 @@ namespace UnityEngine
 	public class Animation : Behaviour
 	{
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-		string playing;
 
 		public AnimationState this[string name]
 		{
@@ -63,9 +60,8 @@ namespace UnityEngine
 			}
 		}
 
-		public bool Play(string animation) { playing = this[animation].name; return true; }
+		public bool Play(string animation) { return this[animation] != null; }
 		public AnimationState PlayQueued(string animation) { return this[animation]; }
-		public bool IsPlaying(string name) { return playing == name; }
 	}
 
 	public class ParticleSystem : Component
