@@ -33,23 +33,19 @@ public class chassisInit : MonoBehaviour {
 	
 	// message from the car at launch
 	public void launchAnim(){
-		if(launchAnimation == null) return;
-		AnimationState state = launchAnimation["launch"];
-		if(state == null) return;
-		
-		state.time = 0;
-		state.speed = 1f;
-		launchAnimation.Play("launch");
+		playLaunch(1f);
 	}
 	
 	// message from the car at reset: rewound and held on the first frame
 	public void resetAnim(){
+		playLaunch(0f);
+	}
+	
+	private void playLaunch(float speed){
 		if(launchAnimation == null) return;
 		AnimationState state = launchAnimation["launch"];
-		if(state == null) return;
-		
 		state.time = 0;
-		state.speed = 0;
+		state.speed = speed;
 		launchAnimation.Play("launch");
 	}
 }

@@ -8,14 +8,6 @@ using Xunit;
 
 public class MenuTests
 {
-	// Prefs with keys that hold spaces: P("key", value, "key2", value2...).
-	static Dictionary<string, object> P(params object[] kv)
-	{
-		var d = new Dictionary<string, object>();
-		for (int i = 0; i < kv.Length; i += 2) d[(string)kv[i]] = kv[i + 1];
-		return d;
-	}
-
 	static float BlueprintPower(World w)
 	{
 		return (float)typeof(GameManager).GetMethod("getBlueprintingPower", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(w.M, null);
@@ -25,7 +17,7 @@ public class MenuTests
 	[Fact]
 	public void TracksUnlockByCreditsOrLevelAndNotEnoughCreditsOpensBuyCredits()
 	{
-		using (var w = new World(P("track01 level", 3), new { credits = 3000 }))
+		using (var w = new World(World.P("track01 level", 3), new { credits = 3000 }))
 		{
 			w.Tap("raceBTN");
 			Assert.Equal("2500", w.Label("trackCredits1"));
@@ -113,9 +105,9 @@ public class MenuTests
 	[Fact]
 	public void UpgradeAndSubstagePurchaseRules()
 	{
-		var plain = P("helmet10", 1, "inventory_engine05", 1, "inventory_tire05", 1, "inventory_tire06", 1, "inventory_tire07", 1,
+		var plain = World.P("helmet10", 1, "inventory_engine05", 1, "inventory_tire05", 1, "inventory_tire06", 1, "inventory_tire07", 1,
 			"inventory_tire08", 1, "inventory_tire09", 1, "inventory_tire10", 1);
-		var obscured = P("credits", 3700, "player engine_stage", 5, "player tire_stage", 10, "player tire5_substage", 5);
+		var obscured = World.P("credits", 3700, "player engine_stage", 5, "player tire_stage", 10, "player tire5_substage", 5);
 		using (var w = new World(plain, obscured))
 		{
 			w.Tap("upgradesMenu.Open");	// opens on the fitted engine stage 5
@@ -280,7 +272,7 @@ public class MenuTests
 	[Fact]
 	public void LiveryBrowsingStartsAtTheSavedSlot()
 	{
-		using (var w = new World(P("livery00", 1, "first run", 1), P("player livery", 2)))
+		using (var w = new World(World.P("livery00", 1, "first run", 1), World.P("player livery", 2)))
 		{
 			w.Tap("storeBTN");
 			w.Tap("OnPaintBtn");

@@ -6,14 +6,6 @@ using Xunit;
 
 public class RaceTests
 {
-	// Prefs with spaced keys: P("track00 round", 3, ...).
-	static Dictionary<string, object> P(params object[] kv)
-	{
-		var d = new Dictionary<string, object>();
-		for (int i = 0; i < kv.Length; i += 2) d[(string)kv[i]] = kv[i + 1];
-		return d;
-	}
-
 	static int Prize(World w, int index) { return w.M.inventory[3].items[0].prizemoney[index]; }
 
 	// Both cars cross the line with these ETs and RTs through the game's own finish calls (opponent first).
@@ -36,7 +28,7 @@ public class RaceTests
 	[Fact]
 	public void SinglePlayerRaceFromTracksMenuToResult()
 	{
-		using (var w = new World(P("car00 race count", 1)))
+		using (var w = new World(World.P("car00 race count", 1)))
 		{
 			GameManager m = w.M;
 			w.Tap("raceBTN");
@@ -94,7 +86,7 @@ public class RaceTests
 	[Fact]
 	public void TapAfterRaceGivesNextRoundAndFinalRaisesLevel()
 	{
-		using (var w = new World(P("car00 race count", 1, "track00 round", 3)))
+		using (var w = new World(World.P("car00 race count", 1, "track00 round", 3)))
 		{
 			GameManager m = w.M;
 			w.OpenRace();
@@ -126,7 +118,7 @@ public class RaceTests
 	[Fact]
 	public void JumpStartAndCentrelineDisqualify()
 	{
-		using (var w = new World(P("car00 race count", 1, "track00 round", 2)))
+		using (var w = new World(World.P("car00 race count", 1, "track00 round", 2)))
 		{
 			GameManager m = w.M;
 			w.OpenRace();
@@ -170,7 +162,7 @@ public class RaceTests
 	[Fact]
 	public void InRaceHudPauseCameraPedalSteeringRestart()
 	{
-		using (var w = new World(P("car00 race count", 1, "4ANDSIC", 1)))		// tilt steering off
+		using (var w = new World(World.P("car00 race count", 1, "4ANDSIC", 1)))		// tilt steering off
 		{
 			GameManager m = w.M;
 			w.OpenRace();
@@ -241,7 +233,7 @@ public class RaceTests
 	[Fact]
 	public void InRaceHudExitsToMenuAndGarage()
 	{
-		using (var w = new World(P("car00 race count", 1, "track00 round", 2)))
+		using (var w = new World(World.P("car00 race count", 1, "track00 round", 2)))
 		{
 			GameManager m = w.M;
 			w.OpenRace();
@@ -298,7 +290,7 @@ public class RaceTests
 	[Fact]
 	public void WinnerByTotalTimeTiesAndPrizes()
 	{
-		using (var w = new World(P("car00 race count", 1, "track00 round", 3)))
+		using (var w = new World(World.P("car00 race count", 1, "track00 round", 3)))
 		{
 			GameManager m = w.M;
 			w.OpenRace();
@@ -327,7 +319,7 @@ public class RaceTests
 	[Fact]
 	public void RoundsAdvanceResetAndLevelUpOnlyOnFinal()
 	{
-		using (var w = new World(P("car00 race count", 1, "track00 round", 3)))
+		using (var w = new World(World.P("car00 race count", 1, "track00 round", 3)))
 		{
 			GameManager m = w.M;
 			w.OpenRace();

@@ -35,6 +35,14 @@ public sealed class World : IDisposable
 		Wait(4);
 	}
 
+	// Prefs whose keys hold spaces: P("track00 round", 3, "player lane", 1...).
+	public static Dictionary<string, object> P(params object[] kv)
+	{
+		var d = new Dictionary<string, object>();
+		for (int i = 0; i < kv.Length; i += 2) d[(string)kv[i]] = kv[i + 1];
+		return d;
+	}
+
 	static JObject Merge(JToken old, object values)
 	{
 		var o = old as JObject ?? new JObject();
