@@ -499,10 +499,10 @@ public class GameManager : Photon.MonoBehaviour
 
          Opponent = inventory[3].items[trackID].opponents[OpponentNum];
 
+		respawnTrack(trackID);
 		StartCoroutine(ui.showRaceInfo_SP_start());
 		if (tutorial) ui.show(ui.tutorial);
 
-		respawnTrack(trackID);
 		
 		despawnCPUvehicle();
 		spawnCPUvehicle();

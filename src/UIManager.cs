@@ -556,6 +556,7 @@ public class UIManager : MonoBehaviour
 
         // Scratch item used only to look up prices for the buttons; sel is left untouched here.
         itemBaseClass alt = new itemBaseClass ();
+        alt.cat = sel.cat;
 
 
         // Buttons 0-4 map one-to-one to stages 0-4.

@@ -13,7 +13,8 @@ public class MenuTests
 		return (float)typeof(GameManager).GetMethod("getBlueprintingPower", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(w.M, null);
 	}
 
-	// Job 5: tracks: one bought with credits, one free by level, not-enough-credits popup -> buy credits.
+	// Job 5: tracks: one bought with credits, one free by level, not-enough-credits popup -> buy credits;
+	// the race then opens on the track chosen.
 	[Fact]
 	public void TracksUnlockByCreditsOrLevelAndNotEnoughCreditsOpensBuyCredits()
 	{
@@ -35,6 +36,11 @@ public class MenuTests
 			w.Tap("notEnoughCredits_buy");
 			Assert.False(w.Visible("notEnoughCredits_buy"));
 			Assert.Equal("$0.99", w.Label("IAPprice0"));
+			w.Tap("buyCashMenu.OnBackBtn");
+			w.Tap("track03BTN");
+			w.Wait(1.5f);
+			Assert.Equal("MOUNTAIN RACEWAY  LEVEL 1", w.Label("raceInfoUPPER1"));
+			Assert.Equal("400", w.Label("topinfopanel5"));
 			Assert.Equal(0, Engine.ErrorCount);
 		}
 	}
@@ -88,6 +94,9 @@ public class MenuTests
 			Assert.Equal("700", w.Label("creditLabel2"));
 			Assert.Equal("OWNED 1", w.Label("stage1Owned"));
 			Assert.Equal(w.UI.statbar_active, w.UI.statbar_power[0].color);
+			w.Tap("chassisBTN");
+			Assert.Equal("600", w.Label("stage2Credits"));
+			Assert.Equal("2600", w.Label("stage5Credits"));
 			w.Tap("tireBTN");
 			Assert.Equal("TIRES STAGE 0", w.Label("nameTitle"));
 			w.Tap("level5BTN");
