@@ -8,6 +8,11 @@ public class CAM_Multiplayer : MonoBehaviour {
 	
 	private float speed = 0f;
 	private float zOffset = -12f;		//how far behind the car it settles
+	private Vector3 startPosition;		//behind the start, where the rig puts it
+	
+	void Awake(){
+		startPosition = transform.localPosition;
+	}
 	
 	void LateUpdate(){
 		GameManager m = GameManager.Instance;
@@ -23,6 +28,7 @@ public class CAM_Multiplayer : MonoBehaviour {
 	
 	public void setStationary(){
 		speed = 0f;
+		transform.localPosition = startPosition;
 	}
 	
 	public void startSlowTweening(){

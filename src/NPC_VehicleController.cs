@@ -26,7 +26,6 @@ public class NPC_VehicleController : MonoBehaviour {
 	private Rigidbody r;
 	private Transform t;
 	private bool initialized = false;
-	private float defaultBaseEnginePower;
 	
 	private float finishLine = float.MaxValue;
 	private bool launched = false;
@@ -45,8 +44,6 @@ public class NPC_VehicleController : MonoBehaviour {
 		m = GameManager.Instance;
 		r = GetComponent<Rigidbody>();
 		t = transform;
-		// Kept once, so setDifficulty always adds the bonuses to the prefab's power.
-		if(!initialized) defaultBaseEnginePower = baseEnginePower;
 		SetupGears();
 		initialized = true;
 	}
@@ -57,9 +54,10 @@ public class NPC_VehicleController : MonoBehaviour {
 		// Launch at the reaction time after the green.
 		if(m.gameMode == gamemode.singleplayer && !launched && m.gameState >= gamestate.green && Time.time >= m.raceBeginTime + reactionTime){
 			launched = true;
-			m.Opponent.reaction = reactionTime;
+			float reaction = Time.time - m.raceBeginTime;		//from the green to this launch frame
+			m.Opponent.reaction = reaction;
 			m.ETbeginTimeOpponent = Time.time;
-			UIManager.Instance.updateOpponentScoreboard(reactionTime);
+			UIManager.Instance.updateOpponentScoreboard(reaction);
 			gameObject.BroadcastMessage("launchAnim", SendMessageOptions.DontRequireReceiver);
 		}
 		
@@ -114,14 +112,9 @@ public class NPC_VehicleController : MonoBehaviour {
 		finishLine = marker.transform.position.z;
 	}
 	
+	// The CPU keeps its base power: it is called before the next opponent is picked, and
+	// GameManager.refreshOpponentEnginePower adds that opponent's own bonus and the track level.
 	public void setDifficulty(){
-		GameManager gm = GameManager.Instance;
-		opponent o = gm.Opponent;
-		
-		baseEnginePower = defaultBaseEnginePower
-			+ gm.inventory[0].items[o.engine].enginePowerBonus
-			+ gm.inventory[1].items[o.chassis].enginePowerBonus
-			+ gm.inventory[2].items[o.tire].enginePowerBonus;
 	}
 	
 	public void SetupGears(){

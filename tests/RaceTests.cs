@@ -62,6 +62,8 @@ public class RaceTests
 			w.LaunchAndFinish();
 			Assert.InRange(m.player.RT, 0.001f, 0.1f);
 			Assert.Equal(m.player.RT.ToString(".000"), w.Label("scoreboardReaction1"));
+			Assert.Equal(m.ETbeginTimeOpponent - m.raceBeginTime, m.Opponent.reaction);	// measured to its launch frame
+			Assert.Equal(m.Opponent.reaction.ToString(".000"), w.Label("scoreboardReaction0"));
 			Assert.True(tree._flareP2green[0].activeSelf);
 			Assert.True(m.player_finishedRace && m.NPC_finishedRace);
 			Assert.Equal(m.player.ET + m.player.RT, m.player.TT);
@@ -355,6 +357,25 @@ public class RaceTests
 			Assert.Equal(oppWins + 1, m.Opponent.wins);
 			w.Tap("tapToContinue");
 			Assert.Equal(1, m.round[0]);
+		}
+	}
+
+	// Rule: after a win the CPU's power is its own base plus the new opponent's bonus range and the track level,
+	// nothing of the opponent before.
+	[Fact]
+	public void CpuPowerAfterAWinComesFromTheNewOpponentAndTrackLevel()
+	{
+		using (var w = new World(World.P("car00 race count", 1, "track01", 1, "track01 level", 3)))
+		{
+			GameManager m = w.M;
+			w.OpenRace(2);
+			Result(w, true);
+			w.Tap("tapToContinue");
+			Assert.Equal(2, m.round[1]);
+			NPC_VehicleController cpu = m.NPCvehicle;
+			Assert.Equal(5.3f, cpu.baseEnginePower);
+			float bonus = cpu.enginePower - cpu.baseEnginePower - 3 * m.inventory[3].items[1].trackDifficultyFactor;
+			Assert.InRange(bonus, m.Opponent.enginePowerBonusMin - 1e-4f, m.Opponent.enginePowerBonusMax + 1e-4f);
 		}
 	}
 }

@@ -1,5 +1,5 @@
-// Stand-in for the CodeStage anti-cheat plug-in (ObscuredInt, ObscuredPrefs): an int kept
-// XOR-masked in memory, and prefs kept in the prefs file apart from PlayerPrefs' own keys.
+// Stand-in for the CodeStage anti-cheat plug-in (ObscuredInt, ObscuredPrefs): a plain int, and
+// prefs kept in the prefs file apart from PlayerPrefs' own keys.
 // Not the real library.
 using UnityEngine;
 
@@ -7,11 +7,10 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 {
 	public struct ObscuredInt
 	{
-		const int Mask = 0x5A3C96E1;
-		int hidden;
-		ObscuredInt(int value) { hidden = value ^ Mask; }
+		int value;
+		ObscuredInt(int value) { this.value = value; }
 		public static implicit operator ObscuredInt(int value) { return new ObscuredInt(value); }
-		public static implicit operator int(ObscuredInt value) { return value.hidden ^ Mask; }
+		public static implicit operator int(ObscuredInt value) { return value.value; }
 		public override string ToString() { return ((int)this).ToString(); }
 	}
 

@@ -80,8 +80,7 @@ namespace Prime31
 		public static void submitScore(string leaderboardId, long score, string tag)
 		{
 			Debug.Log("PlayGames: submitScore " + leaderboardId + " " + score + (signedIn ? "" : " (not signed in)"));
-			long best;
-			if (signedIn && (!boards.TryGetValue(leaderboardId, out best) || score > best)) boards[leaderboardId] = score;
+			if (signedIn) boards[leaderboardId] = score;		// the last score submitted
 		}
 
 		public static void showLeaderboards()
