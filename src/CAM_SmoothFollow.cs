@@ -35,13 +35,6 @@ public class CAM_SmoothFollow : MonoBehaviour {
 	}
 	
 	public void LookAtForward(){
-		// Coroutines can't run on an inactive object, so there is nothing to wait for.
-		if(!gameObject.activeInHierarchy){
-			lookForward = false;
-			currentAngle = 0f;
-			return;
-		}
-		
 		lookForward = true;
 		StopCoroutine("turnForward");
 		StartCoroutine("turnForward");

@@ -80,7 +80,6 @@ public static class GameSetup
 
 		UIManager ui = BuildUI(m, mm, db);
 		m.ui = ui;
-		prefs.mainmenu = ui.mainmenu;
 
 		camController cam = BuildCameras();
 		m.cam = ui.cam = cam;
@@ -378,7 +377,6 @@ public static class GameSetup
 
 		UIburnoutBar bar = ui.burnoutBarController = Obj("burnoutBar", t).AddComponent<UIburnoutBar>();
 		Transform b = bar.transform;
-		bar.centrePanel = Obj("burnoutCentrePanel", b).transform;
 		bar.indicator = Sprite("burnoutIndicator", b).transform;
 		GameObject slider = Obj("burnoutSlider", b);
 		bar.bar = slider.transform;
@@ -429,7 +427,7 @@ public static class GameSetup
 
 		ui.blueprintingButton = Button("blueprintBTN", t, ui, "blueprintBTN");
 		ui.blueprintingSprite = ui.blueprintingButton.AddComponent<UISprite>();
-		ui.tweetButton = Button("tweetBTN", t, ui, "tweetBTN");
+		ui.tweetButton = Obj("tweetBTN", t);
 
 		ui.acceptRejectButtons = Obj("acceptRejectButtons", t);
 		Button("acceptBTN", ui.acceptRejectButtons.transform, ui, "acceptBTN");
@@ -457,13 +455,10 @@ public static class GameSetup
 		go.AddComponent<soundController>();
 		CrashController crash = go.AddComponent<CrashController>();
 		crash.sparksTheshold = 5;
-		crash.sparksDelay = 0.5f;
-		crash.bigCrashThreshold = 30;
 		if (multiplayer) { go.AddComponent<PhotonView>(); v.isMultiplayer = true; }
 
 		v.localParts = Obj("localParts", t);
-		crash.carColliders = Obj("colliders", t);
-		v.colliders = new GameObject[] { Box("bodyCollider", crash.carColliders.transform, 10, Vector3.zero, new Vector3(2, 1, 5)) };
+		v.colliders = new GameObject[] { Box("bodyCollider", Obj("colliders", t).transform, 10, Vector3.zero, new Vector3(2, 1, 5)) };
 		v.wheels = Wheels(t);
 		v.flameLight = Obj("flameLight", t, 0, 0.6f, -2.6f);
 		v.flameLight.AddComponent<Light>();
@@ -471,7 +466,6 @@ public static class GameSetup
 		v.flameLightBlue = new Color(0.3f, 0.5f, 1f);
 		v.flamesRed = new Texture("flames_red");
 		v.flamesBlue = new Texture("flames_blue");
-		v.flames = Obj("flames placeholder", t);	// until the engine part hands over its own
 		v.flameFrames = new Vector2[14];
 		for (int i = 0; i < 14; i++) v.flameFrames[i] = new Vector2((i % 4) * 0.25f, (i / 4) * 0.25f);
 		GameObject chute = Obj("parachute", t, 0, 0.8f, -2.8f);
@@ -487,7 +481,7 @@ public static class GameSetup
 		go.AddComponent<Rigidbody>().mass = 1000;
 		NPC_VehicleController npc = go.AddComponent<NPC_VehicleController>();
 		go.AddComponent<NPC_CrashController>();
-		npc.colliders = new GameObject[] { Box("NPC bodyCollider", Obj("colliders", go.transform).transform, 12, Vector3.zero, new Vector3(2, 1, 5)) };
+		Box("NPC bodyCollider", Obj("colliders", go.transform).transform, 12, Vector3.zero, new Vector3(2, 1, 5));
 		npc.wheels = Wheels(go.transform);
 		return go;
 	}
@@ -720,7 +714,6 @@ public static class GameSetup
 		GameObject go = Button(name, parent, ui, name);
 		UICategoryButton c = go.AddComponent<UICategoryButton>();
 		c.normalSprite = Sprite(name + "Normal", go.transform).gameObject;
-		c.disabledSprite = Sprite(name + "Disabled", go.transform).gameObject;
 		c.iconSprite = Sprite(name + "Icon", go.transform);
 		return c;
 	}

@@ -13,9 +13,7 @@ public class NPC_VehicleController : MonoBehaviour {
 	public Wheel[] wheels;
 	public GameObject flames;
 	[HideInInspector] public Vector3 FlamesScale;
-	public GameObject liveryPart;
 	public GameObject helmetPart;
-	public GameObject[] colliders;
 	
 	public float baseEnginePower = 5.3f;
 	public float enginePower;
@@ -31,9 +29,6 @@ public class NPC_VehicleController : MonoBehaviour {
 	private bool launched = false;
 	private bool finished = false;
 	
-	private float topSpeed = 160.0f * 0.44704f;		//160 mph in m/s
-	private int numberOfGears = 5;
-	private int currentGear = 0;
 	private float wheelRadius = 0.9f;
 	
 	private List<Renderer> flameSprites = new List<Renderer>();
@@ -44,7 +39,6 @@ public class NPC_VehicleController : MonoBehaviour {
 		m = GameManager.Instance;
 		r = GetComponent<Rigidbody>();
 		t = transform;
-		SetupGears();
 		initialized = true;
 	}
 	
@@ -95,8 +89,6 @@ public class NPC_VehicleController : MonoBehaviour {
 		// quadratic drag along the car
 		r.AddForce(t.forward * (-relativeVelocity.z * Mathf.Abs(relativeVelocity.z)) * r.mass * Time.deltaTime);
 		
-		if(currentGear < numberOfGears - 1 && relativeVelocity.z > topSpeed * (currentGear + 1) / numberOfGears) currentGear++;
-		
 		float currentSpeed = relativeVelocity.z * 2.09f;
 		if(currentSpeed > maxSpeed) maxSpeed = currentSpeed;
 	}
@@ -104,12 +96,7 @@ public class NPC_VehicleController : MonoBehaviour {
 	//============================= O T H E R     F U N C S ===================================
 	
 	public void setFinishLine(){
-		GameObject marker = GameObject.Find("finish line");
-		if(marker == null){
-			Debug.LogWarning("WARNING: NPC found no finish line");
-			return;
-		}
-		finishLine = marker.transform.position.z;
+		finishLine = GameObject.Find("finish line").transform.position.z;
 	}
 	
 	// The CPU keeps its base power: it is called before the next opponent is picked, and
@@ -117,15 +104,14 @@ public class NPC_VehicleController : MonoBehaviour {
 	public void setDifficulty(){
 	}
 	
+	// The CPU drives without gears: nothing to set up.
 	public void SetupGears(){
-		currentGear = 0;
 	}
 	
 	public IEnumerator resetVehicle(){
 		launched = false;
 		finished = false;
 		maxSpeed = 0;
-		SetupGears();
 		
 		if(sp){
 			t.position = sp.position;
@@ -140,16 +126,12 @@ public class NPC_VehicleController : MonoBehaviour {
 	}
 	
 	public IEnumerator setHelmet(string textureName){
-		while(helmetPart == null){
-			if(this == null) yield break;		//the CPU car was despawned
-			yield return 0;
-		}
-		
 		Texture tex = Resources.Load<Texture>(textureName);
 		if(tex == null){
 			Debug.LogWarning("WARNING opponent helmet 3D-texture " + textureName + " was not found.");
 		}
 		helmetPart.GetComponent<Renderer>().materials[0].SetTexture("_Decal", tex);
+		yield break;
 	}
 	
 	public void initFlameSprites(){

@@ -3,8 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Talks to the billing store: fetches the product prices and runs a purchase through the
-/// buy-cash menu's processing popup. The store answers on a later frame, so every answer checks
-/// that the game objects still exist.
+/// buy-cash menu's processing popup. The store answers on a later frame.
 /// </summary>
 public static class PurchaseManager {
 	
@@ -17,8 +16,6 @@ public static class PurchaseManager {
 	}
 	
 	private static void OnProductsReceived(List<StoreProduct> products){
-		if(Database.Instance == null || UIManager.Instance == null) return;
-		
 		foreach(StoreProduct product in products){
 			PurchaseData data = Database.Instance.purchases.Find(x => x.productId == product.productId);
 			if(data != null) data.formattedPrice = product.formattedPrice;
@@ -32,8 +29,6 @@ public static class PurchaseManager {
 	}
 	
 	private static void OnPurchaseResult(PurchaseData data, bool paid){
-		if(UIManager.Instance == null || GameManager.Instance == null || Database.Instance == null) return;
-		
 		UIManager ui = UIManager.Instance;
 		UIBuyCash menu = ui.buyCashMenu;
 		if(!paid){

@@ -21,10 +21,7 @@ public class camController : MonoBehaviour {
 	}
 	
 	public void activateDrivingCamera(){
-		GameManager m = GameManager.Instance;
-		// A saved camMode out of range falls back to the first driving camera.
-		if(m.camMode < 0 || m.camMode >= drivingCameras.Length) m.camMode = 0;
-		activate(drivingCameras[m.camMode]);
+		activate(drivingCameras[GameManager.Instance.camMode]);
 	}
 	
 	public void activeMultiplayerCam(){

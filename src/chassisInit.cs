@@ -22,7 +22,6 @@ public class chassisInit : MonoBehaviour {
 	
 	public void InitAsOpponentCar(){
 		NPC_VehicleController npc = GameManager.Instance.NPCvehicle;
-		npc.liveryPart = liveryPart;
 		npc.helmetPart = helmetPart;
 	}
 	

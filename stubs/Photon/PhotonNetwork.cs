@@ -27,18 +27,16 @@ public class RoomOptions
 public class PhotonPlayer
 {
 	public readonly int ID;
-	public readonly string name;
 
-	internal PhotonPlayer(int id, string name) { ID = id; this.name = name; }
+	internal PhotonPlayer(int id) { ID = id; }
 }
 
 public class Room
 {
 	bool isOpen;
 
-	internal Room(string name, bool open) { this.name = name; isOpen = open; }
+	internal Room(bool open) { isOpen = open; }
 
-	public string name { get; private set; }
 	public int playerCount { get { return PhotonNetwork.otherPlayers.Length + 1; } }
 	/// <summary>Whether a random join may still find this room; setting it tells the server.</summary>
 	public bool open
@@ -63,7 +61,6 @@ public static class PhotonNetwork
 	static Room current;
 	static bool leaving;
 	static int lastView;
-	static string localName = "";
 
 	public static ConnectionState connectionState { get; private set; }
 	public static PeerState connectionStateDetailed { get; private set; }
@@ -75,11 +72,8 @@ public static class PhotonNetwork
 	/// <summary>While false, incoming messages and callbacks wait in the queue.</summary>
 	public static bool isMessageQueueRunning = true;
 
-	public static string playerName
-	{
-		get { return localName; }
-		set { localName = value ?? ""; Send(new JObject { ["op"] = "name", ["name"] = localName }); }
-	}
+	/// <summary>Not sent on: nothing on the other side reads the name.</summary>
+	public static string playerName { set { } }
 
 	/// <summary>Connects on a background thread to PHOTON_SERVER (host:port, default 127.0.0.1:5055);
 	/// OnConnectedToPhoton or OnFailedToConnectToPhoton follow on the main thread.</summary>
@@ -192,7 +186,6 @@ public static class PhotonNetwork
 		connectionState = ConnectionState.Disconnected;
 		connectionStateDetailed = PeerState.Disconnected;
 		isMessageQueueRunning = true;
-		localName = "";
 	}
 
 	static void Post(Link l, JObject message) { inbox.Enqueue(new KeyValuePair<Link, JObject>(l, message)); }
@@ -260,7 +253,6 @@ public static class PhotonNetwork
 				countOfPlayers = (int)m["count"];
 				connectionState = ConnectionState.Connected;
 				connectionStateDetailed = PeerState.ConnectedToMaster;
-				if (localName != "") playerName = localName;
 				Broadcast("OnConnectedToPhoton");
 				return;
 			case "connectFailed":
@@ -288,8 +280,8 @@ public static class PhotonNetwork
 				return;
 			case "joined":
 			case "created":
-				current = new Room((string)m["room"], (bool)m["open"]);
-				foreach (JToken p in m["players"]) if ((int)p["id"] != actor) others.Add(new PhotonPlayer((int)p["id"], (string)p["name"]));
+				current = new Room((bool)m["open"]);
+				foreach (JToken p in m["players"]) if ((int)p["id"] != actor) others.Add(new PhotonPlayer((int)p["id"]));
 				connectionStateDetailed = PeerState.Joined;
 				if ((string)m["ev"] == "created") Broadcast("OnCreatedRoom");
 				Broadcast("OnJoinedRoom");
@@ -304,7 +296,7 @@ public static class PhotonNetwork
 		switch ((string)m["ev"])
 		{
 			case "playerJoined":
-				others.Add(new PhotonPlayer((int)m["id"], (string)m["name"]));
+				others.Add(new PhotonPlayer((int)m["id"]));
 				break;
 			case "playerLeft":
 				PhotonPlayer gone = others.FirstOrDefault(p => p.ID == (int)m["id"]);

@@ -11,7 +11,7 @@ using Newtonsoft.Json.Linq;
 
 static class Program
 {
-	class Player { public int id; public string name = ""; public StreamWriter writer; public Room room; }
+	class Player { public int id; public StreamWriter writer; public Room room; }
 
 	class Room
 	{
@@ -76,9 +76,6 @@ static class Program
 	{
 		switch ((string)m["op"])
 		{
-			case "name":
-				p.name = (string)m["name"] ?? "";
-				break;
 			case "joinRandom":
 				Room free = p.room != null ? null : rooms.FirstOrDefault(r => r.open && r.visible && (r.max == 0 || r.players.Count < r.max));
 				if (free != null) Join(p, free, "joined");
@@ -128,12 +125,12 @@ static class Program
 	// The joiner gets the room with its players, then what was buffered; the others get a notice.
 	static void Join(Player p, Room r, string answer)
 	{
-		foreach (Player o in r.players) Send(o, new JObject { ["ev"] = "playerJoined", ["id"] = p.id, ["name"] = p.name });
+		foreach (Player o in r.players) Send(o, new JObject { ["ev"] = "playerJoined", ["id"] = p.id });
 		r.players.Add(p);
 		p.room = r;
 		Console.WriteLine("player " + p.id + " joined " + r.name + " (" + r.players.Count + (r.max > 0 ? "/" + r.max : "") + ")");
-		Send(p, new JObject { ["ev"] = answer, ["room"] = r.name, ["open"] = r.open,
-			["players"] = new JArray(r.players.Select(x => new JObject { ["id"] = x.id, ["name"] = x.name })) });
+		Send(p, new JObject { ["ev"] = answer, ["open"] = r.open,
+			["players"] = new JArray(r.players.Select(x => new JObject { ["id"] = x.id })) });
 		foreach (KeyValuePair<int, JObject> b in r.buffer) Send(p, b.Value);
 	}
 

@@ -18,7 +18,6 @@ namespace Prime31
 		public string achievementId;
 		public int completedSteps;
 		public int totalSteps;
-		internal bool revealed;
 	}
 
 	public static class GPGManager
@@ -106,24 +105,19 @@ namespace Prime31
 
 		public static void revealAchievement(string achievementId)
 		{
-			var a = find("revealAchievement", achievementId, "");
-			if (a != null) a.revealed = true;
+			find("revealAchievement", achievementId, "");
 		}
 
 		public static void unlockAchievement(string achievementId, bool showsCompletionNotification)
 		{
 			var a = find("unlockAchievement", achievementId, "");
-			if (a == null) return;
-			a.revealed = true;
-			a.completedSteps = a.totalSteps;
+			if (a != null) a.completedSteps = a.totalSteps;
 		}
 
 		public static void incrementAchievement(string achievementId, int numSteps)
 		{
 			var a = find("incrementAchievement", achievementId, " " + numSteps);
-			if (a == null || numSteps <= 0) return;
-			a.revealed = true;
-			a.completedSteps = Math.Min(a.totalSteps, a.completedSteps + numSteps);
+			if (a != null && numSteps > 0) a.completedSteps = Math.Min(a.totalSteps, a.completedSteps + numSteps);
 		}
 	}
 }

@@ -34,7 +34,7 @@ namespace UnityEngine
 			objects.Clear(); behaviours.Clear(); destroyQueue.Clear(); coroutines.Clear(); building.Clear();
 			scenes.Clear(); assets.Clear();
 			pendingLevel = -1; QuitRequested = false; ErrorCount = 0;
-			Application.loadedLevel = -1; Application.loadedLevelName = ""; Application.isLoadingLevel = false;
+			Application.loadedLevelName = ""; Application.isLoadingLevel = false;
 			Time.time = 0; Time.timeScale = 1; Time.frameCount = 0; Time.deltaTime = 0.02f;
 			Input.Clear();
 			// The plug-ins' own state goes with the world.
@@ -262,7 +262,6 @@ namespace UnityEngine
 			pendingLevel = -1;
 			foreach (var root in RootObjects)
 				if (!root.keepOnLoad) DestroyNow(root);
-			Application.loadedLevel = index;
 			Application.loadedLevelName = scenes[index].Key;
 			Build(scenes[index].Value);
 			Application.isLoadingLevel = false;

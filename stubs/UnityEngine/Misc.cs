@@ -9,7 +9,7 @@ using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
 {
-	public enum KeyCode { None, Escape, JoystickButton7 }
+	public enum KeyCode { Escape, JoystickButton7 }
 
 	public static class Time
 	{
@@ -22,7 +22,6 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		public static int loadedLevel { get; internal set; }
 		public static string loadedLevelName { get; internal set; }
 		public static bool isLoadingLevel { get; internal set; }
 		public static bool isEditor { get { return false; } }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+	public enum ForceMode { Force, Acceleration }
 
 	public class Rigidbody : Component
 	{
@@ -32,8 +32,6 @@ namespace UnityEngine
 				{
 					case ForceMode.Force: v += f.Key * (dt / mass); break;
 					case ForceMode.Acceleration: v += f.Key * dt; break;
-					case ForceMode.Impulse: v += f.Key * (1f / mass); break;
-					default: v += f.Key; break;
 				}
 			}
 			forces.Clear();
@@ -87,7 +85,7 @@ namespace UnityEngine
 
 	public struct JointSpring
 	{
-		public float spring, damper, targetPosition;
+		public float spring;
 	}
 
 	public struct WheelHit
@@ -102,7 +100,7 @@ namespace UnityEngine
 		public float motorTorque { get; set; }
 		public WheelFrictionCurve forwardFriction { get; set; }
 		public WheelFrictionCurve sidewaysFriction { get; set; }
-		public JointSpring suspensionSpring { get; set; } = new JointSpring { spring = 35000f, damper = 4500f, targetPosition = 0.5f };
+		public JointSpring suspensionSpring { get; set; } = new JointSpring { spring = 35000f };
 
 		// Every wheel stands on the strip (ground height 0), carrying its spring's load.
 		public bool isGrounded { get { return true; } }

@@ -41,7 +41,6 @@ namespace UnityEngine
 
 	public class AnimationState
 	{
-		public string name { get; internal set; }
 		public float speed { get; set; } = 1f;
 		public float time { get; set; }
 	}
@@ -55,7 +54,7 @@ namespace UnityEngine
 			get
 			{
 				AnimationState state;
-				if (!states.TryGetValue(name, out state)) states[name] = state = new AnimationState { name = name };
+				if (!states.TryGetValue(name, out state)) states[name] = state = new AnimationState();
 				return state;
 			}
 		}
@@ -86,9 +85,7 @@ namespace UnityEngine
 		public float minDistance { get; set; } = 1f;
 
 		public void Play() { }
-		public void Stop() { }
 		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
 
 	public class AudioListener : Behaviour

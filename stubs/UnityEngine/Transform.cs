@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine's Transform: a hierarchy of local poses (position, rotation,
 // scale) giving world poses as the engine computes them. Not the engine itself.
 using System.Collections.Generic;
-using System.Linq;
 using N = System.Numerics;
 
 namespace UnityEngine
@@ -41,7 +40,6 @@ namespace UnityEngine
 		public Transform root { get { return parent_ == null ? this : parent_.root; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
-		public Transform Find(string n) { return children.FirstOrDefault(c => !c.destroyed && c.gameObject.name == n); }
 
 		N.Matrix4x4 LocalMatrix
 		{
@@ -67,8 +65,6 @@ namespace UnityEngine
 		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		public Vector3 TransformPoint(Vector3 p) { return Vector3.From(N.Vector3.Transform(p.N, WorldMatrix)); }
 		public Vector3 InverseTransformPoint(Vector3 p)
@@ -82,6 +78,5 @@ namespace UnityEngine
 
 		// Turns about the object's own axes.
 		public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 	}
 }

@@ -7,7 +7,7 @@ using UnityEngine;
 namespace Prime31.ZestKit
 {
 	public enum EaseType { Linear, CubicOut }
-	public enum LoopType { None, RestartFromBeginning, PingPong }
+	public enum LoopType { None, PingPong }
 
 	public static class ZestKit
 	{
@@ -100,27 +100,14 @@ namespace Prime31.ZestKit
 			apply(ZestKit.ease(easeType, reversed ? 1 - p : p));
 			return true;
 		}
-
-		internal void halt(bool bringToCompletion)
-		{
-			if (!running) return;
-			running = false;
-			if (!bringToCompletion) return;
-			if (elapsed < 0) begin();
-			bool endReversed = reversed ^ (loopType == LoopType.PingPong && loopsLeft % 2 != 0);
-			apply(endReversed ? 0 : 1);
-			finish();
-		}
 	}
 
 	public interface ITween<T> where T : struct
 	{
 		ITween<T> setEaseType(EaseType easeType);
 		ITween<T> setDelay(float delay);
-		ITween<T> setLoops(LoopType loopType, int loops = 1);
 		ITween<T> setCompletionHandler(Action<ITween<T>> completionHandler);
 		ITween<T> start();
-		void stop(bool bringToCompletion = false);
 	}
 
 	// A tween of one value reached through a getter and a setter.
@@ -141,10 +128,8 @@ namespace Prime31.ZestKit
 
 		public ITween<T> setEaseType(EaseType easeType) { this.easeType = easeType; return this; }
 		public ITween<T> setDelay(float delay) { this.delay = delay; return this; }
-		public ITween<T> setLoops(LoopType loopType, int loops = 1) { this.loopType = loopType; this.loops = loopType == LoopType.None ? 0 : loops; return this; }
 		public ITween<T> setCompletionHandler(Action<ITween<T>> completionHandler) { onComplete = completionHandler; return this; }
 		public ITween<T> start() { run(); return this; }
-		public void stop(bool bringToCompletion = false) { halt(bringToCompletion); }
 
 		internal override void begin() { from = get(); }
 		internal override void apply(float t) { set(lerp(from, to, t)); }
@@ -163,7 +148,8 @@ namespace Prime31.ZestKit
 		public TweenParty setEaseType(EaseType easeType) { this.easeType = easeType; return this; }
 		public TweenParty setLoops(LoopType loopType, int loops = 1) { this.loopType = loopType; this.loops = loopType == LoopType.None ? 0 : loops; return this; }
 		public TweenParty start() { run(); return this; }
-		public void stop(bool bringToCompletion = false) { halt(bringToCompletion); }
+		// Halts where it is (the game only calls stop(false)).
+		public void stop(bool bringToCompletion) { running = false; }
 
 		internal override void begin() { foreach (var t in tweens) t.begin(); }
 		internal override void apply(float t) { foreach (var c in tweens) c.apply(t); }
