@@ -147,6 +147,10 @@ public static class Achievements {
 			return;
 		}
 		var data = metaData.Find (x => x.achievementId==achievement.Id);
+		if (data==null) {
+			Debug.Log ("ACHIEVEMENTS.ReportProgress() canceled because metadata had no entry for " + achievement.name + "!");
+			return;
+		}
 		// Only the gap between local steps and steps already recorded is sent, since the service
 		// adds increments rather than setting a total. Local 5 against recorded 3 sends 2.
 		var progress = currentSteps - data.completedSteps;

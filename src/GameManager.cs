@@ -1133,6 +1133,7 @@ public class GameManager : Photon.MonoBehaviour
 
 		timer = 0;
 		player.hasWon = player.isDisqualified = false;
+		DNFcountdown = false;
 
 		raceAccepted = false;
 		opponentAccepted = false;
@@ -1314,7 +1315,7 @@ public class GameManager : Photon.MonoBehaviour
           if (player.controller)
           {
                player.controller.playLaunchSound();
-               player.controller.fadeSkidmarks();
+               StartCoroutine(player.controller.fadeSkidmarks());
                player.controller.launch();
           }
 		else

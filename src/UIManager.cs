@@ -316,6 +316,7 @@ public class UIManager : MonoBehaviour
         // stage 7 with stage 5 owned sets up stage 8, and the price and name below are read for
         // stage 8.
         bool isStage5Purchased = m.inventory[(int)item.cat].items[5].purchased;
+        int viewedStage = item.stage;
         if (isStage5Purchased && item.stage > 4 && item.stage < 10) item.stage++;
         
         // Price, owned state and affordability are re-read after the stage bump so the popup shows
@@ -330,8 +331,8 @@ public class UIManager : MonoBehaviour
         // Blocks until confirmationCancel or confirmationBuy moves purchaseConfirmation off -1.
         yield return StartCoroutine( waitForConfirmation("UPGRADE YOUR DRAGSTER", "BUY "+catagory+" "+name+"?", item.price, item.canAfford ) ) ;
         
-        // 0 means the player cancelled, so nothing is bought.
-        if(purchaseConfirmation == 0)yield break;
+        // 0 means the player cancelled, so nothing is bought and the viewed stage is selected again.
+        if(purchaseConfirmation == 0){ selectStage(viewedStage); yield break; }
         
         yield return StartCoroutine( m.makePurchase(item) );
         

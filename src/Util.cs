@@ -48,10 +48,9 @@ public static class Util {
 	}
 	
 	/// <summary>
-	/// Color is a struct passed by value, so this changes only the local copy and the caller's
-	/// colour stays the same.
+	/// Color is a struct, so it is taken by reference and the caller's colour gets the alpha.
 	/// </summary>
-	public static void SetAlpha(this Color color, float a){
+	public static void SetAlpha(ref this Color color, float a){
 		color.a = a;
 	}
 }

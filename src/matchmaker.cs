@@ -52,6 +52,11 @@ public class matchmaker : Photon.MonoBehaviour{
 			attempts++;
 		}
 		
+		// The last attempt may have connected during its wait.
+		if(PhotonNetwork.connected){
+			yield break;
+		}
+		
 		//exceeded attempts
 		feedback("   NO CONNECTION TRY AGAIN");
 		cancelMatchmaker();

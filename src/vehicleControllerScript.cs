@@ -584,15 +584,6 @@ public class vehicleControllerScript : Photon.MonoBehaviour {
 							}
 						}	
 				}
-				else{
-					if(w.steerWheel){ w.wheelVelo *= 0.9f; }
-					else{ w.wheelVelo *= 0.9f*(1-throttle);}
-					
-					if(skidmarks) {
-
-						w.lastSkidmark = -1;
-					}
-				}
 
 
 				//Apply the graphics
@@ -617,6 +608,15 @@ public class vehicleControllerScript : Photon.MonoBehaviour {
 					}
 				}
 				
+			}
+			else{
+				if(w.steerWheel){ w.wheelVelo *= 0.9f; }
+				else{ w.wheelVelo *= 0.9f*(1-throttle);}
+				
+				if(skidmarks) {
+
+					w.lastSkidmark = -1;
+				}
 			}
 		}
 		
@@ -831,8 +831,8 @@ public class vehicleControllerScript : Photon.MonoBehaviour {
 
 	public IEnumerator fadeSkidmarks(){
 		skidmarkAlpha=1.0f;
-		float t = 0f;
-		// t starts at 0, so this loop body never runs and alpha goes straight to 0.
+		float t = 1f;
+		// Alpha fades from 1 to 0 over one second.
 		while(t > 0f){
 			t -= Time.deltaTime;
 			skidmarkAlpha=t;

@@ -110,7 +110,7 @@ public class MenuTests
 		}
 	}
 
-	// Rule: buyBTN/makePurchase: next substage, unaffordable not confirmable, no rebuy, stage 10 maxed, owned never charged.
+	// Rule: buyBTN/makePurchase: next substage, again after a cancel, unaffordable not confirmable, no rebuy, stage 10 maxed, owned never charged.
 	[Fact]
 	public void UpgradeAndSubstagePurchaseRules()
 	{
@@ -136,6 +136,9 @@ public class MenuTests
 			Assert.Equal(Color.red, w.UI.confirmation_textline[2].color);
 			w.Tap("confirmationCancel");
 			Assert.False(w.M.inventory[0].items[7].purchased);
+			w.Tap("buyBTN");	// a cancel keeps the viewed substage, so the same one is offered again
+			Assert.Equal("BUY ENGINE BLOWN HEMI III?", w.Label("confirmationLine1"));
+			w.Tap("confirmationCancel");
 
 			w.Tap("level0BTN");
 			w.Tap("buyBTN");
